@@ -38,7 +38,7 @@ public class BallMove : SingletonBehaviour<BallMove>
         rendererBallInitRot = rendererBall.rotation;
         // Scales the speed by screen aspect against a 1125x2436 reference. At that size the factor
         // is 1; a wider screen moves the ball faster for the same pixel drag.
-        moveSpeed = moveSpeed * Screen.width * 1125 / Screen.height / 2436;
+        moveSpeed = moveSpeed * Screen.width * 2436 / Screen.height / 1125;
     }
 
     public void Reset()
@@ -77,6 +77,7 @@ public class BallMove : SingletonBehaviour<BallMove>
 
     public void EndBallMove()
     {
+        bowlingBall.velocity = Vector3.zero;
     }
     
     private void Update()
