@@ -86,7 +86,7 @@ public static class Program
         GameObject[] panels = { ui.startPnl, ui.inGamePnl, ui.revivePnl, ui.newSkinPnl, ui.floorShop, ui.ballShop };
         GameObject level = LevelManager.Instance.GetCurrentLevel();
         return $"state {UIManager.gameState} | level {ui.fromLevelNum.text} -> {ui.toLevelNum.text}, {ui.floorLevelNum.text}" +
-            $" | hint {ui.startPnl.transform.GetChild(5).GetComponent<Text>().text} | pins {ui.pinNumText.text} | fill {ui.fillLevelImg.fillAmount:F2}" +
+            $" | hint {ui.startPnl.transform.GetComponentsInChildren<CnTransfer>(true)[0].GetComponent<Text>().text} | pins {ui.pinNumText.text} | fill {ui.fillLevelImg.fillAmount:F2}" +
             $" | panels {string.Join(",", panels.Where(p => p.activeSelf).Select(p => p.name))}" +
             $" | ball {ball.transform.position} v {ball.velocity}" +
             $" | floor {ui.floorMat.mainTexture.name}, ball {ui.ballMat.mainTexture.name}" +
