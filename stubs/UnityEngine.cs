@@ -32,7 +32,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 go.SetActive(false);
-                go.transform.parent?.children.Remove(go.transform);
+                go.transform.Attach(null);
                 go.MarkDestroyed();
             }
             obj.destroyed = true;
@@ -45,8 +45,7 @@ namespace UnityEngine
             bool active = clone.activeSelf;
             clone.activeSelf = false;
             clone.name += "(Clone)";
-            clone.transform.parentTransform = parent;
-            parent?.children.Add(clone.transform);
+            clone.transform.Attach(parent);
             clone.SetActive(active);
             return (T)(Object)clone;
         }
@@ -70,8 +69,7 @@ namespace UnityEngine
             foreach (Transform child in original.transform.children)
             {
                 GameObject childClone = CloneTree(child.gameObject);
-                childClone.transform.parentTransform = clone.transform;
-                clone.transform.children.Add(childClone.transform);
+                childClone.transform.Attach(clone.transform);
             }
             return clone;
         }
@@ -354,12 +352,18 @@ namespace UnityEngine
             set
             {
                 Vector3 world = position;
-                parentTransform?.children.Remove(this);
-                parentTransform = value;
-                value?.children.Add(this);
+                Attach(value);
                 position = world;
                 gameObject.Refresh();
             }
+        }
+
+        // Links the transform under a new parent, keeping its local position, with no lifecycle calls.
+        internal void Attach(Transform newParent)
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform = newParent;
+            newParent?.children.Add(this);
         }
 
         public Transform GetChild(int index) => children[index];
