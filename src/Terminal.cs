@@ -12,8 +12,7 @@ public class Terminal : MonoBehaviour
         // is built.
         initPosZ = transform.position.z;
 
-        float process = 0;
-        UIManager.Instance.UpdateFillImg(process);
+        UIManager.Instance.UpdateFillImg(0);
         Vector3 passPos = new Vector3(0, 0, transform.position.z);
         EffectManager.Instance.SetPassEffectPos(passPos);
     }
@@ -23,9 +22,9 @@ public class Terminal : MonoBehaviour
         {
             // At half the starting distance the progress is 0.5. The clamp keeps the value in
             // range after passing the line.
-            float process = 1 - transform.position.z / initPosZ;
-            float clampProcess = Mathf.Clamp(process, 0, 1);
-            UIManager.Instance.UpdateFillImg(clampProcess);
+            float progress = 1 - transform.position.z / initPosZ;
+            float clampProgress = Mathf.Clamp(progress, 0, 1);
+            UIManager.Instance.UpdateFillImg(clampProgress);
         }
     }
 }

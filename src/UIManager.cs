@@ -279,9 +279,9 @@ public class UIManager : SingletonBehaviour<UIManager>
         return 1;
     }
 
-    public void UpdateFillImg(float process)
+    public void UpdateFillImg(float progress)
     {
-        fillLevelImg.fillAmount = process;
+        fillLevelImg.fillAmount = progress;
     }
 
     public void ChangeFloorTex(int index)
