@@ -96,12 +96,12 @@ public class UIManager : SingletonBehaviour<UIManager>
         ShowLevelNum();
 
         //根据之前保存的地板数量显示
-        int skinNum = PlayerPrefs.GetInt("InUseFloorNum", 1);
+        int floorSkinNum = PlayerPrefs.GetInt("InUseFloorNum", 1);
         // Saved skin numbers are 1-based; the texture arrays are 0-based.
-        UIManager.Instance.ChangeFloorTex(skinNum - 1);
+        UIManager.Instance.ChangeFloorTex(floorSkinNum - 1);
 
-        int skinNum1 = PlayerPrefs.GetInt("InUseBallNum", 1);
-        UIManager.Instance.ChangeBallTex(skinNum1 - 1);
+        int ballSkinNum = PlayerPrefs.GetInt("InUseBallNum", 1);
+        UIManager.Instance.ChangeBallTex(ballSkinNum - 1);
 
 		Advertisement.Instance.InitAdsInGame();
         Advertisement.Instance.ShowAdmobBar();
