@@ -38,7 +38,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
             // Past the end of the list, levels cycle through indices 1 to Length-1, so the first
             // prefab is not used again. With 10 prefabs: level 25 gives 25%9=7, so index 7; level
             // 27 gives 0, so index 9.
-            loopNum = levelNum > levels.Length ? levelNum % (levels.Length - 1) : levelNum - 1;
+            loopNum = levelNum % (levels.Length - 1);
             levelIndex = loopNum == 0 ? levels.Length - 1 : loopNum;
         }
         else
